@@ -224,9 +224,12 @@ public class PlayerBehaviour : MonoBehaviour
     }
 
     void InterruptStartups() {
-        // Only a dash still in build-up is cancelled; a moving dash keeps its timer.
+        // Only a dash still in build-up is cancelled, with the freeze and flag it set; a moving dash keeps
+        // its timer.
         if(dashTimeLeft > dashLag + dashTime) {
             dashTimeLeft = 0;
+            playerRigidbody.constraints = RigidbodyConstraints2D.FreezeRotation;
+            animator.SetBool("DashStarted", false);
         }
     }
 
