@@ -10,6 +10,7 @@ public class LevelTests
     Vector2 velocity => level.body.velocity;
     Vector2 force => level.player.GetComponent<ConstantForce2D>().force;
     Animator animator => level.player.GetComponent<Animator>();
+    bool frozen => level.body.constraints.HasFlag(RigidbodyConstraints2D.FreezePosition);
 
     void Play(params string[] lines)
     {
@@ -74,7 +75,7 @@ public class LevelTests
     public void DashFreezesThenMovesTheFacingWayThenLags()
     {
         Play("1", "1 Dash=1");
-        Assert.True(level.body.constraints.HasFlag(RigidbodyConstraints2D.FreezePosition));
+        Assert.True(frozen);
         Assert.True(animator.GetBool("DashStarted"));
         Play("4");
         Assert.Equal(0, position.x);
@@ -99,9 +100,9 @@ public class LevelTests
         Play("1", "50 Jump=1", "1 Dash=1", "5");
         Assert.True(velocity.x > 190);
         Play("30", "1 Dash=1");
-        Assert.False(level.body.constraints.HasFlag(RigidbodyConstraints2D.FreezePosition));
+        Assert.False(frozen);
         Play("60", "1 Dash=1");
-        Assert.True(level.body.constraints.HasFlag(RigidbodyConstraints2D.FreezePosition));
+        Assert.True(frozen);
     }
 
     [Fact]
@@ -131,7 +132,7 @@ public class LevelTests
         Play("40", "1 Dash=1");
         MoveTo(level.laser, position.x + 0.8f, position.y);
         Play("2");
-        Assert.False(level.body.constraints.HasFlag(RigidbodyConstraints2D.FreezePosition));
+        Assert.False(frozen);
         Assert.False(animator.GetBool("DashStarted"));
         Assert.InRange(velocity.x, -60, -30);
     }
