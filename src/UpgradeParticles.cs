@@ -2,9 +2,9 @@ using UnityEngine;
 
 public class UpgradeParticles : MonoBehaviour {
 
-    ParticleSystem System;
+    ParticleSystem upgradeParticleSystem;
 
-    ParticleSystem.Particle[] Particles;
+    ParticleSystem.Particle[] particles;
 
     Transform upgradeTransform;
 
@@ -26,39 +26,39 @@ public class UpgradeParticles : MonoBehaviour {
     {
         InitializeIfNeeded();
 
-        // GetParticles is allocation free because we reuse the Particles buffer between updates
-        int numParticlesAlive = System.GetParticles(Particles);
+        // GetParticles is allocation free because we reuse the particles buffer between updates
+        int numParticlesAlive = upgradeParticleSystem.GetParticles(particles);
 
         // Change only the particles that are alive
         for (int i = 0; i < numParticlesAlive; i++)
         {
             // Particles are left alone until their remaining lifetime drops below startTime.
-            if(Particles[i].remainingLifetime < startTime) {
+            if(particles[i].remainingLifetime < startTime) {
                 // Position is used as a direction from the origin, which assumes particles are
                 // simulated relative to this object.
-                Vector3 direction = Particles[i].position;
+                Vector3 direction = particles[i].position;
                 // Particles push outward first, then are pulled back for the final returnTime
                 // seconds, so returnTime should be below startTime.
-                if(Particles[i].remainingLifetime < returnTime) {
-                    Particles[i].velocity -= direction * speedMultiplier * Time.deltaTime;
+                if(particles[i].remainingLifetime < returnTime) {
+                    particles[i].velocity -= direction * speedMultiplier * Time.deltaTime;
                 } else {
-                    Particles[i].velocity += direction * speedMultiplier * Time.deltaTime;
+                    particles[i].velocity += direction * speedMultiplier * Time.deltaTime;
                 }
             }
         }
 
         // Apply the particle changes to the Particle System
-        System.SetParticles(Particles, numParticlesAlive);
+        upgradeParticleSystem.SetParticles(particles, numParticlesAlive);
     }
 
     private void InitializeIfNeeded()
     {
-        if (System == null)
-            System = GetComponent<ParticleSystem>();
+        if (upgradeParticleSystem == null)
+            upgradeParticleSystem = GetComponent<ParticleSystem>();
         // The buffer grows whenever maxParticles rises, so GetParticles never gets a buffer too
         // small for the system.
-        if (Particles == null || Particles.Length < System.main.maxParticles)
-            Particles = new ParticleSystem.Particle[System.main.maxParticles];
+        if (particles == null || particles.Length < upgradeParticleSystem.main.maxParticles)
+            particles = new ParticleSystem.Particle[upgradeParticleSystem.main.maxParticles];
         if(upgradeTransform == null)
             upgradeTransform = GetComponent<Transform>();
     }
