@@ -29,7 +29,7 @@ public class UpgradeBehaviour : MonoBehaviour
     void OnTriggerEnter2D(Collider2D other) {
         // The flag stops a second trigger from granting the upgrade twice before the object is
         // disabled.
-        if(gotUpgrade == true) {
+        if(gotUpgrade) {
             return;
         }
         PlayerBehaviour player = other.GetComponent<PlayerBehaviour>();
